@@ -14,7 +14,6 @@ using System.Windows.Markup ;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Net;
-using MahApps.Metro;
 using System.IO;
 
 namespace OblaLio

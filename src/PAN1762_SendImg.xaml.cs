@@ -40,6 +40,10 @@ namespace OblaLio
         int chunkCount = 0;
         List<int> chunkCountList = new List<int>();
         public int numberOfResyncs = 0;
+        /// <summary>
+        /// What dataProceed_ProgressChanged shows for a ReportProgress call.
+        /// </summary>
+        enum updateStates { start, abort, finished, progressBar }
         #endregion
 
         #region Init
