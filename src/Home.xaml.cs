@@ -28,6 +28,8 @@ namespace OblaLio
                 TilePAN9420_Wifi.Visibility = Visibility.Visible;
 
                 TilePAN1780_BT.Visibility = Visibility.Visible;
+
+                TilePAN1760A_BT.Visibility = Visibility.Visible;
             }
             catch (Exception ex)
             {
