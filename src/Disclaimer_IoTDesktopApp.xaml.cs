@@ -36,8 +36,9 @@ namespace OblaLio
             double viewport = e.ViewportHeight;
             // The top of the view counts as the end once it is within 10% of the content height.
             // For example, extent 1000, viewport 400 and offset 550 give |950 - 1000| = 50 < 100,
-            // so this is true. Content that fits entirely gives 0 and counts as the end.
-            if (Math.Abs(viewport + scrollPos - height) < height / 100.0 * 10)
+            // so this is true. Content that fits entirely, no taller than the viewport, counts as
+            // the end, since Agree is enabled only at the end.
+            if (height <= viewport || Math.Abs(viewport + scrollPos - height) < height / 100.0 * 10)
             {
                 isAtEnd = true;
             }

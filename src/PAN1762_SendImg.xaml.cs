@@ -110,11 +110,12 @@ namespace OblaLio
             int totalBytes = 0;
             byte[] RxBufferTemp = new byte[1024];
 
-            // A read that times out after 1 s lands in the catch, and the loop reads again. The
-            // loop has no exit, so this worker stays busy once started.
+            // A read that times out after 1 s lands in the catch, and the loop reads again. Once
+            // the Back button has cancelled this worker, the loop ends, so the Reads that throw
+            // at once on the closed port don't keep it spinning.
             SerPort.ReadTimeout = 1000;
 
-            while (true)
+            while (!dataCollect.CancellationPending)
             {
                 try
                 {
@@ -515,7 +516,8 @@ namespace OblaLio
         #region Button Events
         private void Button_PAN1762BackClick(object sender, RoutedEventArgs e)
         {
-            // CancellationPending is read only by dataProceed.
+            // dataCollect and dataProceed end on CancellationPending; dataPack stays blocked in
+            // Take.
             NavigationService.Navigate(new Uri("PAN1762.xaml", UriKind.RelativeOrAbsolute));
             //Close Serialport, when returning
             SerPort.Close();

@@ -575,6 +575,15 @@ namespace OblaLio
         //Console Start Guide button
         private void Button_PAN4620ShellDemoConfigInfoClick(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                // The guide is the configuration tooltip that the constructor sets.
+                MessageBox.Show(TextBlockPAN4620Configuration.ToolTip.ToString(), "Start Guide", MessageBoxButton.OK, MessageBoxImage.Information);
+            }
+            catch (Exception errorMessage)
+            {
+                MessageBox.Show("A handled exception just occurred: " + errorMessage.Message, "Warning!", MessageBoxButton.OK, MessageBoxImage.Warning);
+            }
         }
 
         // This method checks the content of the combo box. Depending on the selected item different commands
