@@ -357,8 +357,9 @@ namespace OblaLio
 
                             //Create a new "displayImage"-Data-Array
                             displayImage = new byte[numOfChunks * nettoDataPacketSize];
+                            chunkCountList.Clear();
 
-                            // The 30 s timeout runs from START, and END stops it in
+                            // The 30 s timeout runs from START, and END or ABORT stops it in
                             // dataProceed_Completed.
                             imgTimeout.Start();
                             dataProceed.ReportProgress(0, updateStates.start);
@@ -414,6 +415,7 @@ namespace OblaLio
             {
                 progressBar.Visibility = Visibility.Hidden;
                 ProgressRing.IsActive = false;
+                imgTimeout.Stop();
                 dataProceed.RunWorkerAsync();
                 StatusBarSendImg.Text = "Abort last transmission... Waiting for next one...";
                 SaveImgButton.Visibility = Visibility.Hidden;

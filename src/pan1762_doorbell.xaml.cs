@@ -59,8 +59,7 @@ namespace OblaLio
 
             bellTimeout = new DispatcherTimer();
             // This is a fallback for when no "Playing music stopped" line arrives. After 20 s the
-            // tick hides the ring and rewinds the bell. The timer repeats every 20 s until it is
-            // stopped.
+            // tick hides the ring, rewinds the bell and stops the timer.
             bellTimeout.Interval = TimeSpan.FromSeconds(20);
             bellTimeout.Tick += timeoutBell_Tick;
 
@@ -372,6 +371,7 @@ namespace OblaLio
         {
             try
             {
+                bellTimeout.Stop();
                 ImgDoorBellRing_Ring.Visibility = Visibility.Hidden;
                 // Stop, Begin and Pause rewind the swing to its start and leave it paused, ready
                 // for the next Resume.

@@ -319,11 +319,10 @@ namespace OblaLio
 
             try
             {
-                // ReadExisting returns whatever has arrived, which can be part of a line. Trim
-                // also strips "\n" and spaces at both ends of each chunk, so text from separate
-                // reads is joined with no break. Example: chunks "> \r\n" and "done\r\n" show as
-                // ">done".
-                text = text.Replace("\r", "").Trim();
+                // ReadExisting returns whatever has arrived, which can be part of a line. Only
+                // "\r" is removed, so the line breaks stay as they came. Example: chunks "> \r\n"
+                // and "done\r\n" show as "> " and "done" on their own lines.
+                text = text.Replace("\r", "");
                 // The console keeps all received text until Clear Console is pressed. Each append
                 // rebuilds the whole string.
                 ConsoleTextBoxPAN4620Shell.Text += text;
