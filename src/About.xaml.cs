@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Navigation;
 using MahApps.Metro.Controls;
@@ -47,21 +48,22 @@ namespace OblaLio
             if (this.MahAppsTabItem.IsSelected)
             {
                 // The resource is an RTF string. It is turned into bytes because TextRange.Load
-                // reads from a stream.
+                // reads from a stream. It is loaded over the whole document, so selecting the tab
+                // again replaces the text instead of adding a copy.
                 MemoryStream mahAppsfileData = new MemoryStream(ASCIIEncoding.ASCII.GetBytes(OblaLio.Properties.Resources.MahAppsLicence));
-                this.MahAppsRTB.Selection.Load(mahAppsfileData, DataFormats.Rtf);
+                new TextRange(this.MahAppsRTB.Document.ContentStart, this.MahAppsRTB.Document.ContentEnd).Load(mahAppsfileData, DataFormats.Rtf);
                 this.MahAppsRTB.ScrollToHome();
             }
             else if (this.MahAppsIconTabItem.IsSelected)
             {
                 MemoryStream mahAppsIconfileData = new MemoryStream(ASCIIEncoding.ASCII.GetBytes(OblaLio.Properties.Resources.MahAppsIconPacksLicence));
-                this.MahAppsIconRTB.Selection.Load(mahAppsIconfileData, DataFormats.Rtf);
+                new TextRange(this.MahAppsIconRTB.Document.ContentStart, this.MahAppsIconRTB.Document.ContentEnd).Load(mahAppsIconfileData, DataFormats.Rtf);
                 this.MahAppsIconRTB.ScrollToHome();
             }
             else if (this.ControlzExTabItem.IsSelected)
             {
                 MemoryStream controlzExfileData = new MemoryStream(ASCIIEncoding.ASCII.GetBytes(OblaLio.Properties.Resources.controlzExLicence));
-                this.ControlzExRTB.Selection.Load(controlzExfileData, DataFormats.Rtf);
+                new TextRange(this.ControlzExRTB.Document.ContentStart, this.ControlzExRTB.Document.ContentEnd).Load(controlzExfileData, DataFormats.Rtf);
                 this.ControlzExRTB.ScrollToHome();
             }
         }

@@ -118,10 +118,16 @@ namespace OblaLio
         }
 
         // -------------------------------------------------------------------------
-        private void ComPortComboBoxPAN1760A_SelectionChangedCabRep(object sender, RoutedEventArgs e)
+        private void ComPortComboBoxPAN1760A_SelectionChangedCabRep(object sender, SelectionChangedEventArgs e)
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 // Port settings are applied only in the Connect handler. Closing here and
                 // resetting the button forces a reconnect with the new choice.
                 SerPort.Close();
@@ -159,6 +165,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 SerPort.Close();
                 ConnectBtnPAN1760ACabRep.Content = "Connect";
             }
@@ -184,7 +196,7 @@ namespace OblaLio
                 BaudrateComboBoxPAN1760ACabRep.Items.Add((9600));
                 BaudrateComboBoxPAN1760ACabRep.Items.Add((14400));
                 BaudrateComboBoxPAN1760ACabRep.Items.Add((19200));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((28200));
+                BaudrateComboBoxPAN1760ACabRep.Items.Add((28800));
                 BaudrateComboBoxPAN1760ACabRep.Items.Add((38400));
                 BaudrateComboBoxPAN1760ACabRep.Items.Add((56000));
                 BaudrateComboBoxPAN1760ACabRep.Items.Add((57600));
@@ -266,6 +278,8 @@ namespace OblaLio
         /// Runs on a SerialPort worker thread, not the UI thread, so the console may only be
         /// touched through the Dispatcher. ReadExisting returns whatever is buffered, so one reply
         /// can arrive split over several calls, each getting its own "&lt;&lt;" prefix.
+        /// BeginInvoke doesn't wait for the UI thread, so a Close there, which waits for this
+        /// thread, can't deadlock.
         /// </summary>
         private void Recieve(object sender, SerialDataReceivedEventArgs e)
         {
@@ -274,7 +288,7 @@ namespace OblaLio
                 // collecting the characters received to our 'buffer' (string)
                 recieved_data = SerPort.ReadExisting();
                 // updating the TextBox (delegate)
-                Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), recieved_data);
+                Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), recieved_data);
             }
             catch (Exception exc)
             {
@@ -455,28 +469,29 @@ namespace OblaLio
                 if (CheckConnection())
                 {
                     // use the TLS1.2 Security Protocol instead of the outdated security protocols SSL 3.0 and TLS 1.0!
-                    WebClient client = new WebClient();
                     // Process-wide setting; it also applies to every later web request made
                     // anywhere in the application.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     string path = Directory.GetCurrentDirectory();
                     string DownloadedFile = Path.Combine(path, "WM PAN1760A Product Specification.pdf");
                     // Synchronous download, so the UI is blocked until the file has arrived.
-                    client.DownloadFile("https://docs.example/files/Documents/WM%20Documents/PAN1760A/WM%20PAN1760A%20Product%20Specification.pdf", DownloadedFile);
+                    using (WebClient client = new WebClient())
+                    {
+                        client.DownloadFile("https://docs.example/files/Documents/WM%20Documents/PAN1760A/WM%20PAN1760A%20Product%20Specification.pdf", DownloadedFile);
+                    }
 
                     try
                     {
                         System.Diagnostics.Process theProcess = new System.Diagnostics.Process();
-                        string filePath = AppDomain.CurrentDomain.BaseDirectory + "/WM PAN1760A Product Specification.pdf";
+                        // The file just downloaded is opened, wherever the working directory is.
+                        string filePath = DownloadedFile;
 
                         Uri filePathUri = new Uri(filePath, UriKind.RelativeOrAbsolute);
                         // start the external application for read the file as process
                         theProcess.StartInfo.FileName = filePathUri.LocalPath;
                         // On .NET Framework, UseShellExecute defaults to true, so the PDF opens in
-                        // the program registered for that file type. WaitForExit keeps the UI
-                        // blocked until that process ends.
+                        // the program registered for that file type.
                         theProcess.Start();
-                        theProcess.WaitForExit();
                     }
                     catch(Exception exc)
                     {
@@ -499,21 +514,22 @@ namespace OblaLio
         {
             // Only WebException is read as "offline". Any other exception reaches the caller's
             // catch.
-            WebClient webClient = new WebClient();
-
-            try
+            using (WebClient webClient = new WebClient())
             {
-                // The response stream is opened only to prove reachability and is disposed right
-                // away.
-                using (webClient.OpenRead("http://www.google.com"))
+                try
                 {
-                    return true;
-                }
+                    // The response stream is opened only to prove reachability and is disposed
+                    // right away.
+                    using (webClient.OpenRead("http://www.google.com"))
+                    {
+                        return true;
+                    }
 
-            }
-            catch (WebException)
-            {
-                return false;
+                }
+                catch (WebException)
+                {
+                    return false;
+                }
             }
         }
 

@@ -101,10 +101,16 @@ namespace OblaLio
             }
         }
 
-        private void ComPortComboBox_SelectionChangedCabRep(object sender, RoutedEventArgs e)
+        private void ComPortComboBox_SelectionChangedCabRep(object sender, SelectionChangedEventArgs e)
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 // Changing the port or rate drops the connection, so new settings take effect only
                 // through Connect.
                 SerPort.Close();
@@ -141,6 +147,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 SerPort.Close();
                 ConnectBtnCabRep.Content = "Connect";
             }
@@ -164,7 +176,7 @@ namespace OblaLio
                 BaudrateComboBoxCabRep.Items.Add(9600);
                 BaudrateComboBoxCabRep.Items.Add(14400);
                 BaudrateComboBoxCabRep.Items.Add(19200);
-                BaudrateComboBoxCabRep.Items.Add(28200);
+                BaudrateComboBoxCabRep.Items.Add(28800);
                 BaudrateComboBoxCabRep.Items.Add(38400);
                 BaudrateComboBoxCabRep.Items.Add(56000);
                 BaudrateComboBoxCabRep.Items.Add(57600);
@@ -250,8 +262,9 @@ namespace OblaLio
                 string receivedText = System.Text.Encoding.UTF8.GetString(buffer);
 
                 // DataReceived runs on a worker thread, and UI controls may only be touched on the
-                // dispatcher thread. Invoke waits until WriteData has run.
-                this.Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), receivedText);
+                // dispatcher thread. BeginInvoke doesn't wait for WriteData, so a Close on the UI
+                // thread, which waits for this thread, can't deadlock.
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), receivedText);
             }
             catch (Exception ex)
             {
@@ -402,7 +415,6 @@ namespace OblaLio
             {
                 if (CheckConnection() == true)
                 {
-                    WebClient GetPdf = new WebClient();
                     // This setting is process-wide and applies to every later connection, not only
                     // this download.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12; //TLS 1.2
@@ -412,7 +424,10 @@ namespace OblaLio
                     // the previous copy.
                     string pdfPath = System.IO.Path.Combine(currentDirectory, "WM Connected by Lorvolin Industry Application Note.pdf");
 
-                    GetPdf.DownloadFile("https://downloads.example/files/Documents/WM%20Documents/General%20WM%20Documents/WM%20Connected%20by%20Lorvolin%20Industry%20Application%20Note.pdf", pdfPath);
+                    using (WebClient GetPdf = new WebClient())
+                    {
+                        GetPdf.DownloadFile("https://downloads.example/files/Documents/WM%20Documents/General%20WM%20Documents/WM%20Connected%20by%20Lorvolin%20Industry%20Application%20Note.pdf", pdfPath);
+                    }
 
                     try
                     {
@@ -423,8 +438,6 @@ namespace OblaLio
                         // in its associated viewer.
                         process.StartInfo.FileName = uri.LocalPath;
                         process.Start();
-                        // This handler does not return until the viewer process exits.
-                        process.WaitForExit();
                     }
                     catch (Exception ex)
                     {
@@ -445,17 +458,19 @@ namespace OblaLio
 
         private bool CheckConnection()
         {
-            WebClient wc = new WebClient();
-            try
+            using (WebClient wc = new WebClient())
             {
-                // A stream opened to a public site counts as online. Only a WebException counts as
-                // offline; other errors reach the caller's catch.
-                using (wc.OpenRead("http://www.google.com"))
-                    return true;
-            }
-            catch (WebException)
-            {
-                return false;
+                try
+                {
+                    // A stream opened to a public site counts as online. Only a WebException counts
+                    // as offline; other errors reach the caller's catch.
+                    using (wc.OpenRead("http://www.google.com"))
+                        return true;
+                }
+                catch (WebException)
+                {
+                    return false;
+                }
             }
         }
 

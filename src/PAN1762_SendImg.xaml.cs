@@ -29,6 +29,10 @@ namespace OblaLio
         BlockingCollection<byte> rawData = new BlockingCollection<byte>();
         BlockingCollection<Packet> rawPackets = new BlockingCollection<Packet>();
         BlockingCollection<Packet> rawPacketsTemp = new BlockingCollection<Packet>();
+        /// <summary>
+        /// Cancelled by Back, so that dataPack and dataProceed, which wait in Take, end too.
+        /// </summary>
+        CancellationTokenSource workersCancel = new CancellationTokenSource();
         byte Action = 0;
         /// <summary>
         /// Starts above any UInt16 value, so until a START sets the real netto size, every length
@@ -153,14 +157,14 @@ namespace OblaLio
                 Packet temp = new Packet();
                 try
                 {
-                    // Take blocks until the collector has queued a byte, so this worker waits here
-                    // whenever the port is idle.
-                    int tmpReceive = rawData.Take() << 8;
-                    temp.Length = rawData.Take();
+                    // Take blocks until the collector has queued a byte or Back cancels, so this
+                    // worker waits here whenever the port is idle.
+                    int tmpReceive = rawData.Take(workersCancel.Token) << 8;
+                    temp.Length = rawData.Take(workersCancel.Token);
                     temp.Length |= (UInt16)tmpReceive;
 
-                    tmpReceive = rawData.Take() << 8;
-                    temp.Id = rawData.Take();
+                    tmpReceive = rawData.Take(workersCancel.Token) << 8;
+                    temp.Id = rawData.Take(workersCancel.Token);
                     temp.Id |= (UInt16)tmpReceive;
 
                     // A packet is a 2-byte length and a 2-byte Id, both big-endian, then Length -
@@ -185,13 +189,18 @@ namespace OblaLio
                     temp.Data = new byte[temp.Length - 5];
                     for (int i = 0; i < (temp.Length - 5); i++)
                     {
-                        temp.Data[i] = rawData.Take();
+                        temp.Data[i] = rawData.Take(workersCancel.Token);
                     }
-                    temp.Crc = rawData.Take();
+                    temp.Crc = rawData.Take(workersCancel.Token);
 
 
                     rawPackets.Add(temp);
                     rawPacketsTemp.Add(temp);
+                }
+                catch (OperationCanceledException)
+                {
+                    // Back has cancelled the workers, so this one ends.
+                    return;
                 }
                 catch (Exception exp)
                 {
@@ -211,10 +220,10 @@ namespace OblaLio
         {
             // While the length pair is implausible, the search slides one byte at a time, and the
             // previous byte becomes the high byte of the next candidate.
-            int rxbyte_temp = rawData.Take();
+            int rxbyte_temp = rawData.Take(workersCancel.Token);
             while (true)
             {
-                int rxbyte = rawData.Take();
+                int rxbyte = rawData.Take(workersCancel.Token);
                 int rxbyte_temp_help = rxbyte_temp << 8;
                 Length = (ushort)rxbyte;
                 Length = (ushort)(Length | (ushort)rxbyte_temp_help);
@@ -224,8 +233,8 @@ namespace OblaLio
                     continue;
                 }
 
-                int rxbyteId = rawData.Take();
-                int rxbyte_temp2 = rawData.Take();
+                int rxbyteId = rawData.Take(workersCancel.Token);
+                int rxbyte_temp2 = rawData.Take(workersCancel.Token);
                 rxbyte_temp_help = rxbyteId << 8;
                 Id = (ushort)rxbyte_temp2;
                 Id = (ushort)(Id | (ushort)rxbyte_temp_help);
@@ -255,9 +264,9 @@ namespace OblaLio
 
             while (work)
             {
-                // Take blocks, so a pending cancellation is seen only once the next packet
-                // arrives.
-                Packet packet = rawPackets.Take();
+                // Take blocks until the next packet arrives. Back's cancellation ends it with an
+                // OperationCanceledException, which dataProceed_Completed receives as e.Error.
+                Packet packet = rawPackets.Take(workersCancel.Token);
 
                 //Cancel the dataProceed_DoWork, if the COM port is closed
                 if (dataProceed.CancellationPending == true)
@@ -392,6 +401,11 @@ namespace OblaLio
 
         private void dataProceed_Completed(object sender, RunWorkerCompletedEventArgs e)
         {
+            // After Back the worker is not started again.
+            if (workersCancel.IsCancellationRequested)
+            {
+                return;
+            }
             // Action holds the last control action seen, so only after an END or ABORT is the
             // worker restarted here.
             if (Action == 0x03)
@@ -496,6 +510,12 @@ namespace OblaLio
             // Re-decodes the current displayImage, so a START or ABORT arriving after display
             // replaces what gets saved.
             imgToSave = LoadImage(displayImage);
+            // LoadImage has already warned when the bytes don't decode, and there is nothing to
+            // save.
+            if (imgToSave == null)
+            {
+                return;
+            }
             // Configure save file dialog box
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.FileName = "RecvdImage"; // Default file name
@@ -518,14 +538,15 @@ namespace OblaLio
         #region Button Events
         private void Button_PAN1762BackClick(object sender, RoutedEventArgs e)
         {
-            // dataCollect and dataProceed end on CancellationPending; dataPack stays blocked in
-            // Take.
+            // dataCollect ends on CancellationPending; workersCancel ends dataPack and dataProceed
+            // in Take.
             NavigationService.Navigate(new Uri("PAN1762.xaml", UriKind.RelativeOrAbsolute));
             //Close Serialport, when returning
             SerPort.Close();
             dataCollect.CancelAsync();
             dataPack.CancelAsync();
             dataProceed.CancelAsync();
+            workersCancel.Cancel();
         }
 
         private void Button_UARTconfigClick(object sender, RoutedEventArgs e)
@@ -580,6 +601,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 //If changed, close the connection
                 SerPort.Close();
                 ConnectBtn.Content = "Connect";
@@ -602,7 +629,7 @@ namespace OblaLio
             BaudrateComboBox.Items.Add(9600);
             BaudrateComboBox.Items.Add(14400);
             BaudrateComboBox.Items.Add(19200);
-            BaudrateComboBox.Items.Add(28200);
+            BaudrateComboBox.Items.Add(28800);
             BaudrateComboBox.Items.Add(38400);
             BaudrateComboBox.Items.Add(56000);
             BaudrateComboBox.Items.Add(57600);
@@ -619,6 +646,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 //If changed, close the connection
                 SerPort.Close();
                 ConnectBtn.Content = "Connect";
@@ -717,20 +750,22 @@ namespace OblaLio
             {
                 if (CheckConnection())
                 {
-                    WebClient webclient = new WebClient();
                     // Set before the download so the https request uses TLS 1.2.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                     string currentDirectory = Directory.GetCurrentDirectory();
                     string fileNameWM = Path.Combine(currentDirectory, "WM Connected by Lorvolin Industry Application Note.pdf");
-                    webclient.DownloadFile("https://docs.example/files/Documents/WM%20Documents/General%20WM%20Documents/WM%20Connected%20by%20Lorvolin%20Industry%20Application%20Note.pdf", fileNameWM);
+                    using (WebClient webclient = new WebClient())
+                    {
+                        webclient.DownloadFile("https://docs.example/files/Documents/WM%20Documents/General%20WM%20Documents/WM%20Connected%20by%20Lorvolin%20Industry%20Application%20Note.pdf", fileNameWM);
+                    }
                     try
                     {
                         Process p = new Process();
-                        string path = (AppDomain.CurrentDomain.BaseDirectory + "/" + "WM Connected by Lorvolin Industry Application Note.pdf");
+                        // The file just downloaded is opened, wherever the working directory is.
+                        string path = fileNameWM;
                         Uri result = new Uri(path, UriKind.RelativeOrAbsolute);
                         p.StartInfo.FileName = result.LocalPath;
                         p.Start();
-                        p.WaitForExit();
                     }
                     catch (Exception exp)
                     {
@@ -750,19 +785,21 @@ namespace OblaLio
 
         private bool CheckConnection()
         {
-            WebClient webclient = new WebClient();
-            try
+            using (WebClient webclient = new WebClient())
             {
-                using (webclient.OpenRead("http://www.google.com"))
+                try
                 {
+                    using (webclient.OpenRead("http://www.google.com"))
+                    {
 
+                    }
+                    return true;
                 }
-                return true;
-            }
-            catch (WebException)
-            {
-                // Only a WebException counts as offline; other errors reach the caller's catch.
-                return false;
+                catch (WebException)
+                {
+                    // Only a WebException counts as offline; other errors reach the caller's catch.
+                    return false;
+                }
             }
         }
         #endregion

@@ -147,6 +147,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 // Any change of port closes the link. The new value takes effect only on the next
                 // Connect.
                 SerPort.Close();
@@ -173,7 +179,7 @@ namespace OblaLio
             BaudrateComboBox_Doorbell.Items.Add(9600);
             BaudrateComboBox_Doorbell.Items.Add(14400);
             BaudrateComboBox_Doorbell.Items.Add(19200);
-            BaudrateComboBox_Doorbell.Items.Add(28200);
+            BaudrateComboBox_Doorbell.Items.Add(28800);
             BaudrateComboBox_Doorbell.Items.Add(38400);
             BaudrateComboBox_Doorbell.Items.Add(56000);
             BaudrateComboBox_Doorbell.Items.Add(57600);
@@ -190,6 +196,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 SerPort.Close();
                 ConnectBtn_Doorbell.Content = "Connect";
             }
@@ -232,6 +244,8 @@ namespace OblaLio
                 {
                     MessageBox.Show("Not possible, to initialize and open Serial Port!", "Warning",
                     MessageBoxButton.OK, MessageBoxImage.Warning);
+                    // The port is not open, so the button stays "Connect".
+                    return;
                 }
 
                 try
@@ -273,9 +287,10 @@ namespace OblaLio
                 byte[] buffer = new byte[bytes];
                 SerPort.Read(buffer, 0, bytes);
                 recieved_data = System.Text.Encoding.UTF8.GetString(buffer);
-                // UI elements may only be touched on the dispatcher thread. Invoke blocks this
-                // reader thread until WriteData returns.
-                this.Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), recieved_data);
+                // UI elements may only be touched on the dispatcher thread. BeginInvoke doesn't
+                // wait for WriteData, so a Close on the UI thread, which waits for this reader
+                // thread, can't deadlock.
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), recieved_data);
             }
             catch (Exception ex)
             {
@@ -417,8 +432,6 @@ namespace OblaLio
                         // associated viewer.
                         pdfdoc.StartInfo.FileName = pdf.LocalPath;
                         pdfdoc.Start();
-                        // This blocks the UI thread until the started process exits.
-                        pdfdoc.WaitForExit();
                     }
                     catch (Exception ex)
                     {
@@ -444,17 +457,19 @@ namespace OblaLio
         /// </summary>
         private bool CheckConnection()
         {
-            WebClient webClient = new WebClient();
-            try
+            using (WebClient webClient = new WebClient())
             {
-                using (webClient.OpenRead("http://www.google.com"))
+                try
                 {
+                    using (webClient.OpenRead("http://www.google.com"))
+                    {
+                    }
+                    return true;
                 }
-                return true;
-            }
-            catch (WebException)
-            {
-                return false;
+                catch (WebException)
+                {
+                    return false;
+                }
             }
         }
     }

@@ -151,10 +151,16 @@ namespace OblaLio
         }
 
         // Checks a com port index change
-        private void ComPortComboBoxPAN4620Shell_SelectionChanged(object sender, RoutedEventArgs e)
+        private void ComPortComboBoxPAN4620Shell_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 SerPort.Close();
                 // Changing the port closes any open connection. The caption reset means the next
                 // click connects with the new selection.
@@ -174,9 +180,8 @@ namespace OblaLio
                 // GetPortNames lists only the ports present at this moment, so the list is rebuilt
                 // each time the box opens.
                 var SerPorts = System.IO.Ports.SerialPort.GetPortNames();
-                // Clearing the items drops any selected port, which raises SelectionChanged and so
-                // closes an open connection. Opening this drop-down while connected therefore
-                // disconnects.
+                // Clearing the items drops any selected port. SelectionChanged then has no added
+                // item, so an open connection stays.
                 ComPortComboBoxPAN4620Shell.Items.Clear();
                 foreach (var item in SerPorts)
                 {
@@ -194,6 +199,12 @@ namespace OblaLio
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 SerPort.Close();
                 // A new baud rate takes effect only when Connect is clicked again, because the
                 // port is closed here.
@@ -210,8 +221,8 @@ namespace OblaLio
         {
             try
             {
-                // Clearing the items drops the selected baud rate, which raises SelectionChanged
-                // and so closes an open port.
+                // Clearing the items drops the selected baud rate. SelectionChanged then has no
+                // added item, so an open port stays open.
                 BaudrateComboBoxPAN4620Shell.Items.Clear();
                 BaudrateComboBoxPAN4620Shell.Items.Add(300);
                 BaudrateComboBoxPAN4620Shell.Items.Add(600);
@@ -221,7 +232,7 @@ namespace OblaLio
                 BaudrateComboBoxPAN4620Shell.Items.Add(9600);
                 BaudrateComboBoxPAN4620Shell.Items.Add(14400);
                 BaudrateComboBoxPAN4620Shell.Items.Add(19200);
-                BaudrateComboBoxPAN4620Shell.Items.Add(28200);
+                BaudrateComboBoxPAN4620Shell.Items.Add(28800);
                 BaudrateComboBoxPAN4620Shell.Items.Add(38400);
                 BaudrateComboBoxPAN4620Shell.Items.Add(56000);
                 BaudrateComboBoxPAN4620Shell.Items.Add(57600);
@@ -271,6 +282,8 @@ namespace OblaLio
                     Properties.Settings.Default.ComPort = ComPortComboBoxPAN4620Shell.Text;
                     Properties.Settings.Default.Save();
 
+                    // Removing before adding keeps one subscription across reconnects.
+                    SerPort.DataReceived -= Recieve;
                     SerPort.DataReceived += Recieve;
 
                     ConnectBtnPAN4620Shell.Content = "Disconnect";
@@ -302,8 +315,9 @@ namespace OblaLio
             {
                 recieved_data = SerPort.ReadExisting();
                 // DataReceived is raised on a secondary thread, so the text is handed to the UI
-                // thread. Invoke makes this reading thread wait until WriteData has run.
-                Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), recieved_data);
+                // thread. BeginInvoke doesn't wait for WriteData, so a Close on the UI thread,
+                // which waits for this thread, can't deadlock.
+                Dispatcher.BeginInvoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), recieved_data);
             }
             catch (Exception errorMessage)
             {
@@ -510,7 +524,6 @@ namespace OblaLio
                 // does not test the host the guide is downloaded from.
                 if (CheckConnection() == true)
                 {
-                    WebClient webClient = new WebClient();
                     // This sets the protocol for the whole process and must come before
                     // DownloadFile. Later HTTPS requests made by the program also use only TLS
                     // 1.2.
@@ -520,7 +533,10 @@ namespace OblaLio
                     // executable's folder. DownloadFile replaces a file of the same name already
                     // there.
                     string downloadFile = Path.Combine(CurrentDirectory, "WM PAN4620 Integration Guide.pdf");
-                    webClient.DownloadFile("https://docs.example/files/Documents/WM%20Documents/PAN4620/WM%20PAN4620%20Integration%20Guide.pdf", downloadFile);
+                    using (WebClient webClient = new WebClient())
+                    {
+                        webClient.DownloadFile("https://docs.example/files/Documents/WM%20Documents/PAN4620/WM%20PAN4620%20Integration%20Guide.pdf", downloadFile);
+                    }
 
                     try
                     {
@@ -531,10 +547,6 @@ namespace OblaLio
                         Uri pathuri = new Uri(path, UriKind.RelativeOrAbsolute);
                         p.StartInfo.FileName = pathuri.LocalPath;
                         p.Start();
-                        // WaitForExit blocks the UI thread until the started process exits, so the
-                        // page does not respond until then. The download above also runs on the UI
-                        // thread.
-                        p.WaitForExit();
                     }
                     catch (Exception errorMessage)
                     {
@@ -555,19 +567,21 @@ namespace OblaLio
         //This method checks the internet connection by requesting www.google.com
         private bool CheckConnection()
         {
-            var webClient = new WebClient();
-            try
+            using (var webClient = new WebClient())
             {
-                // Only a WebException counts as offline. Any other exception goes to the caller's
-                // catch.
-                using (webClient.OpenRead("http://www.google.com"))
+                try
                 {
-                    return true;
+                    // Only a WebException counts as offline. Any other exception goes to the
+                    // caller's catch.
+                    using (webClient.OpenRead("http://www.google.com"))
+                    {
+                        return true;
+                    }
                 }
-            }
-            catch (WebException)
-            {
-                return false;
+                catch (WebException)
+                {
+                    return false;
+                }
             }
         }
 

@@ -25,9 +25,11 @@ namespace OblaLio
     {
         /// <summary>
         /// Text read from the port since the last flush. Recieve appends to it, and
-        /// ReceiveTimeout_Elapsed hands it to the console and then resets it to empty.
+        /// ReceiveTimeout_Elapsed takes it for the console and resets it to empty, both under
+        /// receivedDataLock, so that no chunk is lost between the two threads.
         /// </summary>
         private string received_data;
+        private readonly object receivedDataLock = new object();
 
         /// <summary>
         /// Signature for WriteData, so the timer thread can pass the reply text through
@@ -103,10 +105,14 @@ namespace OblaLio
         private void ReceiveTimeout_Elapsed(object sender, ElapsedEventArgs e)
         {
             receiveTimeout.Stop();
-            // Invoke waits until WriteData has run, so the buffer is reset only after its text is
-            // on screen.
-            Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), received_data);
-            received_data = "";
+            // A chunk that Recieve appends after the text is taken waits for the next flush.
+            string text;
+            lock (receivedDataLock)
+            {
+                text = received_data;
+                received_data = "";
+            }
+            Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), text);
         }
 
         private void PAN1762BackBtnCabRep(object sender, RoutedEventArgs e)
@@ -152,10 +158,16 @@ namespace OblaLio
         /// Picking another port drops the open connection, so the button must return to its
         /// "Connect" state.
         /// </summary>
-        private void ComPortComboBox_SelectionChangedCabRep(object sender, RoutedEventArgs e)
+        private void ComPortComboBox_SelectionChangedCabRep(object sender, SelectionChangedEventArgs e)
         {
             try
             {
+                // A selection that is only removed, as when the drop-down clears the list, keeps
+                // the link.
+                if (e.AddedItems.Count == 0)
+                {
+                    return;
+                }
                 SerPort.Close();
                 ConnectBtnCabRep.Content = "Connect";
             }
@@ -209,7 +221,9 @@ namespace OblaLio
                     OblaLio.Properties.Settings.Default.ComPort = ComPortComboBoxCabRep.Text;
                     OblaLio.Properties.Settings.Default.Save();
                     //Attach a method to be called when there
-                    //is data waiting in the port's buffer
+                    //is data waiting in the port's buffer. Removing it first keeps one
+                    //subscription across reconnects.
+                    SerPort.DataReceived -= new SerialDataReceivedEventHandler(Recieve);
                     SerPort.DataReceived += new SerialDataReceivedEventHandler(Recieve);
 
                     ConnectBtnCabRep.Content = "Disconnect";
@@ -252,7 +266,10 @@ namespace OblaLio
                 byte[] buff = new byte[count];
                 SerPort.Read(buff, 0, count);
                 string data = Encoding.UTF8.GetString(buff);
-                received_data += data;
+                lock (receivedDataLock)
+                {
+                    received_data += data;
+                }
 
                 receiveTimeout.Start();
             }
@@ -470,24 +487,25 @@ namespace OblaLio
             {
                 if (CheckConnection() == true)
                 {
-                    WebClient webClient = new WebClient();
                     // SecurityProtocol is process-wide and must be set before the download request
                     // is made.
                     ServicePointManager.SecurityProtocol =
                        SecurityProtocolType.Tls12;
                     String current = Directory.GetCurrentDirectory();
                     String filepath = System.IO.Path.Combine(current, "WM Connected by Lorvolin Industry Application Note.pdf");
-                    webClient.DownloadFile("https://docs.example/files/Documents/application-note.pdf", filepath);
+                    using (WebClient webClient = new WebClient())
+                    {
+                        webClient.DownloadFile("https://docs.example/files/Documents/application-note.pdf", filepath);
+                    }
 
                     try
                     {
                         Process pdffile = new Process();
-                        string startupPath = System.AppDomain.CurrentDomain.BaseDirectory + "/WM Connected by Lorvolin Industry Application Note.pdf";
+                        // The file just downloaded is opened, wherever the working directory is.
+                        string startupPath = filepath;
                         var uri = new Uri(startupPath, UriKind.RelativeOrAbsolute);
                         pdffile.StartInfo.FileName = uri.LocalPath;
                         pdffile.Start();
-                        // Blocks this handler until the started viewer process exits.
-                        pdffile.WaitForExit();
                     }
                     catch (Exception ex)
                     {
@@ -512,17 +530,19 @@ namespace OblaLio
         /// </summary>
         private bool CheckConnection()
         {
-            var client = new System.Net.WebClient();
-            try
+            using (var client = new System.Net.WebClient())
             {
-                using (client.OpenRead("http://www.google.com"))
+                try
                 {
-                    return true;
+                    using (client.OpenRead("http://www.google.com"))
+                    {
+                        return true;
+                    }
                 }
-            }
-            catch (WebException)
-            {
-                return false;
+                catch (WebException)
+                {
+                    return false;
+                }
             }
         }
         private void ButtonPAN1762_clearConsole_Click(object sender, RoutedEventArgs e)
