@@ -56,7 +56,7 @@ namespace OblaLio
         /// Opens the link in the shell's default handler. Marking it handled keeps the page from
         /// navigating to it.
         /// </summary>
-        void Hyperlink_RequestNavigatePAN1760A(object sender, RequestNavigateEventArgs e)
+        void Hyperlink_RequestNavigateModuleInfo(object sender, RequestNavigateEventArgs e)
         {
             try
             {

@@ -744,7 +744,7 @@ namespace OblaLio
         }
 
         #region Load demo and info
-        private void Button_PAN1762SendIMgDemoInfoClick(object sender, RoutedEventArgs e)
+        private void Button_PAN1762SendImgDemoInfoClick(object sender, RoutedEventArgs e)
         {
             try
             {

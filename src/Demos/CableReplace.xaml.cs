@@ -115,7 +115,7 @@ namespace OblaLio
             Dispatcher.Invoke(DispatcherPriority.Send, new UpdateUiTextDelegate(WriteData), text);
         }
 
-        private void PAN1762BackBtnCabRep(object sender, RoutedEventArgs e)
+        private void BackBtnCabRep(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -481,7 +481,7 @@ namespace OblaLio
         /// The application note is fetched only when the connectivity probe succeeds, then opened
         /// with the file's associated program.
         /// </summary>
-        private void Button_PAN1762CabRepDemoInfoClick(object sender, RoutedEventArgs e)
+        private void Button_CabRepDemoInfoClick(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -545,7 +545,7 @@ namespace OblaLio
                 }
             }
         }
-        private void ButtonPAN1762_clearConsole_Click(object sender, RoutedEventArgs e)
+        private void ButtonCabRep_clearConsole_Click(object sender, RoutedEventArgs e)
         {
             this.ConsoleTextBoxCabRep.Clear();
         }
