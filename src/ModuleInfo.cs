@@ -31,9 +31,9 @@ namespace OblaLio
 
             List<DemoTile> itemsList = new List<DemoTile>();
 
-            foreach (DemoTile Tile in GlobalCtx.selectedModule.DemoTiles)
+            foreach (DemoTile tile in GlobalCtx.selectedModule.DemoTiles)
             {
-                itemsList.Add(Tile);
+                itemsList.Add(tile);
             }
 
             InitializeComponent();

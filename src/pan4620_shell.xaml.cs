@@ -362,10 +362,10 @@ namespace OblaLio
 
                 try
                 {
-                    string test = ConvertRichTextBoxContentsToString(SendRichtextBoxPAN4620Shell);
+                    string command = ConvertRichTextBoxContentsToString(SendRichtextBoxPAN4620Shell);
                     // SerialPort.Write(string) encodes with the port's Encoding, which is ASCII
                     // unless changed, so characters outside ASCII are sent as '?'.
-                    SerPort.Write(test);
+                    SerPort.Write(command);
                     // The input is cleared only after Write returns. If Write throws, the text
                     // stays in the box and is not stored in the history.
                     SendRichtextBoxPAN4620Shell.Document.Blocks.Clear();
@@ -375,7 +375,7 @@ namespace OblaLio
                     // arrow keys start from this slot, and upDownCount moves on, wrapping 9 to 0.
                     // Example: after three sends, slots 0 to 2 are filled, arrowUpDownCount is 2
                     // and upDownCount is 3. The eleventh send overwrites slot 0.
-                    commandsUp[upDownCount] = test;
+                    commandsUp[upDownCount] = command;
                     arrowUpDownCount = upDownCount;
 
                     // 9 is the last index of commandsUp. Resizing the array needs this bound
@@ -409,12 +409,12 @@ namespace OblaLio
                     {
                         // These are the same send steps as in SendButtonPAN4620Shell_Click, and
                         // the two must be changed together.
-                        string test = ConvertRichTextBoxContentsToString(SendRichtextBoxPAN4620Shell);
-                        SerPort.Write(test);
+                        string command = ConvertRichTextBoxContentsToString(SendRichtextBoxPAN4620Shell);
+                        SerPort.Write(command);
                         SendRichtextBoxPAN4620Shell.Document.Blocks.Clear();
                         ConsoleTextBoxPAN4620Shell.ScrollToEnd();
 
-                        commandsUp[upDownCount] = test;
+                        commandsUp[upDownCount] = command;
                         arrowUpDownCount = upDownCount;
 
                         if (upDownCount >= 9)

@@ -306,15 +306,15 @@ namespace OblaLio
                 {
                     // The text of a whole FlowDocument ends with a paragraph break, so "hi" is
                     // sent as "hi\r\n" and the echo ends the console line.
-                    String stream = ConvertRichTextBoxContentsToString(SendRichtextBoxCabRep);
+                    String text = ConvertRichTextBoxContentsToString(SendRichtextBoxCabRep);
 
-                    String buffer = "ATSSEND=" + stream;
+                    String buffer = "ATSSEND=" + text;
 
                     byte[] buff;
 
                     if (GlobalCtx.selectedModule.Name == ModuleTypes.PAN1780)
                     {
-                        buff = Encoding.UTF8.GetBytes(stream);
+                        buff = Encoding.UTF8.GetBytes(text);
                     }
                     else
                     {
@@ -327,18 +327,18 @@ namespace OblaLio
 
                     if (GlobalCtx.selectedModule.Name == ModuleTypes.PAN1780)
                     {
-                        this.ConsoleTextBoxCabRep.Text += ">> " + stream;
+                        this.ConsoleTextBoxCabRep.Text += ">> " + text;
                     }
                     else
                     {
-                        this.ConsoleTextBoxCabRep.Text += ">> ATSSEND=" + stream;
+                        this.ConsoleTextBoxCabRep.Text += ">> ATSSEND=" + text;
                     }
                     this.ConsoleTextBoxCabRep.ScrollToEnd();
 
                     // The history is stored, then the arrow cursor is pointed at this entry, then
                     // the write slot advances. After 3 sends, upDownCount is 3 and
                     // arrowUpDownCount is 2.
-                    commandsUp[upDownCount] = stream;
+                    commandsUp[upDownCount] = text;
                     arrowUpDownCount = upDownCount;
 
                     if (upDownCount >= 9)
@@ -369,15 +369,15 @@ namespace OblaLio
                 {
                     try
                     {
-                        String stream = ConvertRichTextBoxContentsToString(SendRichtextBoxCabRep);
+                        String text = ConvertRichTextBoxContentsToString(SendRichtextBoxCabRep);
 
-                        String buffer = "ATSSEND=" + stream;
+                        String buffer = "ATSSEND=" + text;
 
                         byte[] buff;
 
                         if (GlobalCtx.selectedModule.Name == ModuleTypes.PAN1780)
                         {
-                            buff = Encoding.UTF8.GetBytes(stream);
+                            buff = Encoding.UTF8.GetBytes(text);
                         }
                         else
                         {
@@ -388,15 +388,15 @@ namespace OblaLio
 
                         if (GlobalCtx.selectedModule.Name == ModuleTypes.PAN1780)
                         {
-                            this.ConsoleTextBoxCabRep.Text += ">> " + stream;
+                            this.ConsoleTextBoxCabRep.Text += ">> " + text;
                         }
                         else
                         {
-                            this.ConsoleTextBoxCabRep.Text += ">> ATSSEND=" + stream;
+                            this.ConsoleTextBoxCabRep.Text += ">> ATSSEND=" + text;
                         }
                         this.ConsoleTextBoxCabRep.ScrollToEnd();
 
-                        commandsUp[upDownCount] = stream;
+                        commandsUp[upDownCount] = text;
                         arrowUpDownCount = upDownCount;
 
                         if (upDownCount >= 9)
