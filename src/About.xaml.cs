@@ -27,8 +27,8 @@ namespace OblaLio
             // Version and name come from the running assembly's metadata, so the text follows each
             // build.
             version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            AppName = Assembly.GetExecutingAssembly().GetName().Name.ToString();
-            aboutTextBlock.Text = AppName + " - Version " + version + "";
+            AppName = Assembly.GetExecutingAssembly().GetName().Name;
+            aboutTextBlock.Text = AppName + " - Version " + version;
         }
 
         /// <summary>

@@ -78,8 +78,7 @@ namespace OblaLio
                 Tile t = sender as Tile;
                 DemoTile data = t.DataContext as DemoTile;
 
-                string text = data.DemoFile;
-                this.NavigationService.Navigate(new Uri("Demos/" + text, UriKind.RelativeOrAbsolute));
+                this.NavigationService.Navigate(new Uri("Demos/" + data.DemoFile, UriKind.RelativeOrAbsolute));
             }
             catch (Exception ex)
             {

@@ -188,25 +188,25 @@ namespace OblaLio
                 // The items are ints, but Connect reads the box's Text and converts it back, so
                 // only the displayed digits matter.
                 BaudrateComboBoxPAN1760ACabRep.Items.Clear();
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((300));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((600));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((1200));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((2400));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((4800));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((9600));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((14400));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((19200));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((28800));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((38400));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((56000));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((57600));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((115200));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((128000));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((230400));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((256000));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((460800));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((500000));
-                BaudrateComboBoxPAN1760ACabRep.Items.Add((921600));
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(300);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(600);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(1200);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(2400);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(4800);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(9600);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(14400);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(19200);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(28800);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(38400);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(56000);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(57600);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(115200);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(128000);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(230400);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(256000);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(460800);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(500000);
+                BaudrateComboBoxPAN1760ACabRep.Items.Add(921600);
             }
             catch(Exception exc)
             {
@@ -484,9 +484,7 @@ namespace OblaLio
                     {
                         System.Diagnostics.Process theProcess = new System.Diagnostics.Process();
                         // The file just downloaded is opened, wherever the working directory is.
-                        string filePath = DownloadedFile;
-
-                        Uri filePathUri = new Uri(filePath, UriKind.RelativeOrAbsolute);
+                        Uri filePathUri = new Uri(DownloadedFile, UriKind.RelativeOrAbsolute);
                         // start the external application for read the file as process
                         theProcess.StartInfo.FileName = filePathUri.LocalPath;
                         // On .NET Framework, UseShellExecute defaults to true, so the PDF opens in

@@ -304,7 +304,7 @@ namespace OblaLio
                     string stringFromRichtextbox = ConvertRichTextBoxContentsToString(SendRichtextBoxCabRep);
                     // Every line is wrapped in the module's send command; the console echoes the
                     // same wrapped text.
-                    var sendUnicode = ("ATSSEND=" + stringFromRichtextbox);
+                    var sendUnicode = "ATSSEND=" + stringFromRichtextbox;
                     byte[] unicodeString = System.Text.Encoding.UTF8.GetBytes(sendUnicode);
                     SerPort.Write(unicodeString, 0, unicodeString.Length);
 
@@ -341,7 +341,7 @@ namespace OblaLio
                     try
                     {
                         string stringFromRichtextbox = ConvertRichTextBoxContentsToString(SendRichtextBoxCabRep);
-                        var sendUnicode = ("ATSSEND=" + stringFromRichtextbox);
+                        var sendUnicode = "ATSSEND=" + stringFromRichtextbox;
                         byte[] unicodeString = System.Text.Encoding.UTF8.GetBytes(sendUnicode);
                         SerPort.Write(unicodeString, 0, unicodeString.Length);
 
@@ -432,8 +432,7 @@ namespace OblaLio
                     try
                     {
                         System.Diagnostics.Process process = new System.Diagnostics.Process();
-                        string path = pdfPath;
-                        Uri uri = new Uri(path, UriKind.RelativeOrAbsolute);
+                        Uri uri = new Uri(pdfPath, UriKind.RelativeOrAbsolute);
                         // On .NET Framework, Process uses the shell by default, so the PDF opens
                         // in its associated viewer.
                         process.StartInfo.FileName = uri.LocalPath;

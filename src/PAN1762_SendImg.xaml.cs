@@ -38,7 +38,7 @@ namespace OblaLio
         /// Starts above any UInt16 value, so until a START sets the real netto size, every length
         /// of 5 or more passes the header check.
         /// </summary>
-        int nettoDataPacketSize = (0xFFFFFF);
+        int nettoDataPacketSize = 0xFFFFFF;
         byte[] displayImage;
         DispatcherTimer imgTimeout;
         int chunkCount = 0;
@@ -56,7 +56,7 @@ namespace OblaLio
             InitializeComponent();
 
             ConnectBtn.Content = "Connect";
-            BaudrateComboBox.Text = System.Convert.ToString(921600);
+            BaudrateComboBox.Text = "921600";
             progressBar.Visibility = Visibility.Hidden;
             ProgressRing.IsActive = false;
             StatusBarSendImg.Text = "Waiting for transmission...";
@@ -171,7 +171,7 @@ namespace OblaLio
                     // 5 data bytes and one CRC byte. Length therefore counts the whole packet and
                     // must be at least 5. After a START with a netto size of 256, any length above
                     // 266 triggers a resync.
-                    if ((temp.Length < 5) || (temp.Length > (nettoDataPacketSize) + 2 + 2 + 2 + 1 + 2 + 1))
+                    if ((temp.Length < 5) || (temp.Length > nettoDataPacketSize + 2 + 2 + 2 + 1 + 2 + 1))
                     {
                         // resync drops these four header bytes entirely. It returns only with both
                         // a plausible length and a known Id, so the Id check below then passes.
@@ -226,8 +226,8 @@ namespace OblaLio
                 int rxbyte = rawData.Take(workersCancel.Token);
                 int rxbyte_temp_help = rxbyte_temp << 8;
                 Length = (ushort)rxbyte;
-                Length = (ushort)(Length | (ushort)rxbyte_temp_help);
-                if ((Length < 5) || (Length > (nettoDataPacketSize) + 2 + 2 + 2 + 1 + 2 + 1))
+                Length = (ushort)(Length | rxbyte_temp_help);
+                if ((Length < 5) || (Length > nettoDataPacketSize + 2 + 2 + 2 + 1 + 2 + 1))
                 {
                     rxbyte_temp = rxbyte;
                     continue;
@@ -237,7 +237,7 @@ namespace OblaLio
                 int rxbyte_temp2 = rawData.Take(workersCancel.Token);
                 rxbyte_temp_help = rxbyteId << 8;
                 Id = (ushort)rxbyte_temp2;
-                Id = (ushort)(Id | (ushort)rxbyte_temp_help);
+                Id = (ushort)(Id | rxbyte_temp_help);
                 // On an unknown Id, the next candidate length is built from the last Id byte and
                 // the byte after it, so the bytes in between are not tried again as a length.
                 if ((Id != 0x4944) && (Id != 0x4943))
@@ -320,7 +320,7 @@ namespace OblaLio
                     }
 
                     //Copy the Picturedata in the "displayImage"-Data-Array
-                    Array.Copy(packet.Data, 2, displayImage, chunkNumber * nettoDataPacketSize, (packet.Data.Length - (2)));
+                    Array.Copy(packet.Data, 2, displayImage, chunkNumber * nettoDataPacketSize, (packet.Data.Length - 2));
                 }
                 else if (packet.Id == 0x4943)
                 {
@@ -437,7 +437,7 @@ namespace OblaLio
         }
         private void dataProceed_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            Object Parameter = (Object)e.UserState;
+            Object Parameter = e.UserState;
             if (Parameter is updateStates)
             {
                 switch ((updateStates)Parameter)
@@ -506,10 +506,9 @@ namespace OblaLio
 
         private void SaveReceivedImageClick(object sender, RoutedEventArgs e)
         {
-            BitmapImage imgToSave = new BitmapImage();
             // Re-decodes the current displayImage, so a START or ABORT arriving after display
             // replaces what gets saved.
-            imgToSave = LoadImage(displayImage);
+            BitmapImage imgToSave = LoadImage(displayImage);
             // LoadImage has already warned when the bytes don't decode, and there is nothing to
             // save.
             if (imgToSave == null)
@@ -762,8 +761,7 @@ namespace OblaLio
                     {
                         Process p = new Process();
                         // The file just downloaded is opened, wherever the working directory is.
-                        string path = fileNameWM;
-                        Uri result = new Uri(path, UriKind.RelativeOrAbsolute);
+                        Uri result = new Uri(fileNameWM, UriKind.RelativeOrAbsolute);
                         p.StartInfo.FileName = result.LocalPath;
                         p.Start();
                     }

@@ -84,14 +84,14 @@ namespace OblaLio
                 ButtonCommandPAN4620_twelve.Visibility = Visibility.Hidden;
 
                 // Adds the tooltips on runtime to the different comboboxes
-                TextBlockPAN4620Configuration.ToolTip = ("The PAN4620 is able to support different 802.15.4 technologies\n" +
+                TextBlockPAN4620Configuration.ToolTip = "The PAN4620 is able to support different 802.15.4 technologies\n" +
                                                          "like the Thread or ZigBee network. Dependend on the flashed software\n" +
                                                          "on the PAN4620 it is possible to show different example use cases\n" +
                                                          "for both technologies. Select one of the configurations in the drop\n" +
                                                          "down, to get predefined command buttons.\n\n" +
                                                          "Thread - Router Eligable End Device (REED)\n" +
                                                          "ZigBee - Coordinator\n" +
-                                                         "ZigBee - Router");
+                                                         "ZigBee - Router";
                 // The duration is in milliseconds, so 100000 keeps the long tooltip up for 100
                 // seconds.
                 ToolTipService.SetShowDuration(TextBlockPAN4620Configuration, 100000);
@@ -446,9 +446,7 @@ namespace OblaLio
 
                     // Putting the caret at the document end lets the user keep typing after the
                     // recalled command.
-                    TextPointer tp = SendRichtextBoxPAN4620Shell.CaretPosition;
-                    tp = tp.DocumentEnd;
-                    SendRichtextBoxPAN4620Shell.CaretPosition = tp;
+                    SendRichtextBoxPAN4620Shell.CaretPosition = SendRichtextBoxPAN4620Shell.CaretPosition.DocumentEnd;
 
                     // The index moves only after the slot is shown, wrapping 0 to 9. Example:
                     // after sends into slots 0 to 2, Up shows slot 2, then 1, then 0, then 9,
@@ -478,9 +476,7 @@ namespace OblaLio
                     SendRichtextBoxPAN4620Shell.Document.Blocks.Clear();
                     SendRichtextBoxPAN4620Shell.AppendText(commandsUp[arrowUpDownCount]);
 
-                    TextPointer tp = SendRichtextBoxPAN4620Shell.CaretPosition;
-                    tp = tp.DocumentEnd;
-                    SendRichtextBoxPAN4620Shell.CaretPosition = tp;
+                    SendRichtextBoxPAN4620Shell.CaretPosition = SendRichtextBoxPAN4620Shell.CaretPosition.DocumentEnd;
 
                     // Down also shows the current slot before stepping forward, wrapping 9 to 0.
                     // Example: after Up has shown slot 2 the index is 1, so the next Down shows
@@ -541,10 +537,9 @@ namespace OblaLio
                     try
                     {
                         Process p = new Process();
-                        string path = downloadFile;
                         // For an absolute path, LocalPath gives the same path back. The file is
                         // opened by the program associated with .pdf files.
-                        Uri pathuri = new Uri(path, UriKind.RelativeOrAbsolute);
+                        Uri pathuri = new Uri(downloadFile, UriKind.RelativeOrAbsolute);
                         p.StartInfo.FileName = pathuri.LocalPath;
                         p.Start();
                     }

@@ -502,8 +502,7 @@ namespace OblaLio
                     {
                         Process pdffile = new Process();
                         // The file just downloaded is opened, wherever the working directory is.
-                        string startupPath = filepath;
-                        var uri = new Uri(startupPath, UriKind.RelativeOrAbsolute);
+                        var uri = new Uri(filepath, UriKind.RelativeOrAbsolute);
                         pdffile.StartInfo.FileName = uri.LocalPath;
                         pdffile.Start();
                     }
