@@ -1,10 +1,8 @@
 namespace OblaLio
 {
     using System.Windows;
-    using System.Windows.Controls;
     using System;
     using MahApps.Metro.Controls;
-    using System.Xml.Serialization;
 
     public partial class MainWindow : MetroWindow
     {

@@ -1,16 +1,9 @@
 using MahApps.Metro.Controls;
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.IO.Ports;
-using System.Media;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Markup;
 using System.Windows.Navigation;
-using System.Windows.Threading;
 
 
 namespace OblaLio

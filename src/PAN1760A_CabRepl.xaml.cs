@@ -1,4 +1,3 @@
-using MahApps.Metro.Controls;
 using System;
 using System.IO;
 using System.IO.Ports;

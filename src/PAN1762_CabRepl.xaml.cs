@@ -15,7 +15,6 @@ namespace OblaLio
         /// One port object is reused across connects; its settings are set again on each Connect.
         /// </summary>
         SerialPort SerPort = new SerialPort();
-        private String recieved_data;
 
         /// <summary>
         /// Ring of ten sent commands. upDownCount is the next slot to write; arrowUpDownCount is

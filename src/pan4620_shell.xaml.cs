@@ -6,10 +6,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Controls.Primitives;
 using System.Windows.Navigation;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Windows.Threading;
 
 namespace OblaLio

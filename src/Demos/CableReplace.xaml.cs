@@ -1,17 +1,12 @@
-using MahApps.Metro.Controls;
 using System;
-using System.CodeDom.Compiler;
 using System.Diagnostics;
 using System.IO.Ports;
 using System.Text;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
-using System.Windows.Markup ;
-using System.Windows.Navigation;
 using System.Windows.Threading;
 using System.Net;
 using System.IO;
